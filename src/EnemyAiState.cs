@@ -1,0 +1,1 @@
+public enum EnemyAiState { Wandering, Chasing, Investigating, Distracted }

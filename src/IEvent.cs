@@ -1,0 +1,4 @@
+/// <summary>
+/// Marker for anything raised through EventBus.
+/// </summary>
+public interface IEvent { }
