@@ -2,7 +2,7 @@ using System;
 using System.Collections;
 using UnityEngine;
 
-public struct FlickerContainer
+public class FlickerContainer
 {
     /// <summary>
     /// Each flicker is two toggles, so the loop runs numFlickers × 2 times.
@@ -63,9 +63,9 @@ public class LightFlicker : MonoBehaviour
     public float frequency;
     
     /// <summary>
-    /// A struct, so StartCoroutine runs on a boxed copy of it.
+    /// A class, so the coroutine's executing = false reaches this field and the next flicker can start.
     /// </summary>
-    private FlickerContainer currentFlicker;
+    private FlickerContainer currentFlicker = new FlickerContainer();
     private float flickerCooldown;
     
     private float timeSinceLastFlicker;
@@ -75,9 +75,9 @@ public class LightFlicker : MonoBehaviour
     private float originalIntensity;
 
     /// <summary>
-    /// Unity only calls Awake, so this needs an explicit call; otherwise originalIntensity stays 0.
+    /// Fetches the light and its intensity before the first flicker.
     /// </summary>
-    public void OnAwake()
+    public void Awake()
     {
         //Fetch relevant parameters
         lightSource = GetComponent<Light>();
