@@ -49,9 +49,9 @@ public class FilterUiDebugger : MonoBehaviour
         Debug.Log($"Items {itemsToShow}, percent: {integrityPercent}");
         for(int i = 0; i < MaxItemsVisible; i++)
         {
-            // Higher indices light first; index i shows when it exceeds MaxItemsVisible minus
-            // itemsToShow.
-            segments[i].gameObject.SetActive(i > (MaxItemsVisible - itemsToShow));
+            // Higher indices light first; index i shows when it is at least MaxItemsVisible minus
+            // itemsToShow, so itemsToShow segments light.
+            segments[i].gameObject.SetActive(i >= (MaxItemsVisible - itemsToShow));
            
         }
     }

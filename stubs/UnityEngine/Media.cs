@@ -65,7 +65,9 @@ namespace UnityEngine
         internal void Advance()
         {
             playTime += Time.deltaTime;
-            if (playing && !loop && (clip == null || playTime >= clip.length)) playing = false;
+            if (!playing || clip != null && playTime < clip.length) return;
+            if (loop && clip != null) playTime -= clip.length;
+            else playing = false;
         }
     }
 
