@@ -202,6 +202,7 @@ public class Level
         muck.muk_cam = Scenes.Obj("Muck camera", Vector3.zero, rig.transform).AddComponent<Camera>();
         muck.blit_sprite = Scenes.Obj("Blit sprite", Vector3.zero, muck.muk_cam.transform).AddComponent<MeshRenderer>();
         muck.test_splat = Scenes.Splat("Test splat", false, 0.5f, 1.5f);
+        muck.clean_splat = Scenes.Splat("Hand clean", true, 0.3f, 0.4f);
         muck.squeak = rig.AddComponent<AudioSource>();
         muck.squeak.clip = Scenes.Clip("squeak", 0.3f);
 
@@ -240,7 +241,7 @@ public class Level
         hand.interactInput = new InputAction(side + " interact");
         hand.useInput = new InputAction(side + " use");
         hand.muckManager = muck;
-        hand.handClean = Scenes.Splat("Hand clean", true, 0.3f, 0.4f);
+        hand.handClean = muck.clean_splat;
         hand.clothClean = Scenes.Splat("Cloth clean", true, 0.6f, 0.8f);
         hand.open_hand = Scenes.Obj(side + " open hand", Vector3.zero, hand.transform);
         hand.clean_hand = Scenes.Obj(side + " cleaning hand", Vector3.zero, hand.transform);

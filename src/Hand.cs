@@ -211,6 +211,9 @@ public class Hand : MonoBehaviour
         if (IsCleaning)
         {
             SetCleaning(false);
+            // Releasing use ends it for items that can stop, so a rag is used up after one cleaning.
+            if (_heldItem && CanStopItemUse(_heldItem))
+                _heldItem.EndUse(this);
         }
     }
 

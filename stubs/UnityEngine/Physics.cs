@@ -185,7 +185,7 @@ namespace UnityEngine
                 if (b.isActiveAndEnabled) Engine.Send(b, message, arg);
         }
 
-        /// <summary>One physics step: bodies fall and stop on solid colliders, joints hold their
+        /// <summary>One physics step: bodies fall and stop against solid colliders, joints hold their
         /// bodies, and trigger and collision messages go to both sides.</summary>
         internal static void Simulate()
         {
@@ -202,6 +202,15 @@ namespace UnityEngine
                     rb.transform.position += step;
                     continue;
                 }
+                // Comes to rest against what it touched.
+                float free = 0, blocked = 1;
+                for (int i = 0; i < 10; i++)
+                {
+                    float t = (free + blocked) / 2;
+                    if (Blocker(own, step * t) == null) free = t;
+                    else blocked = t;
+                }
+                rb.transform.position += step * free;
                 rb.linearVelocity = Vector3.zero;
                 touching.Add((rb, other));
                 if (contacts.Contains((rb, other))) continue;
