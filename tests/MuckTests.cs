@@ -64,7 +64,7 @@ public class MuckTests
         Assert.Contains("[sound] Muck: squeak", output);
         Play.Lines("wait 0.3");
         var target = Camera.main.ScreenPointToRay(Input.mousePosition).GetPoint(level.left.cleaningDistance);
-        Assert.True(Vector3.Distance(target, level.left.PalmCentre.transform.position) < 0.01f);
+        Assert.True((target - level.left.PalmCentre.transform.position).magnitude < 0.01f);
 
         Play.Lines("release left", "wait 0.5");
         EventBus<HandCleanedSpotEvent>.Deregister(binding);
@@ -72,7 +72,7 @@ public class MuckTests
         Assert.Equal(105, cleaned);
         Assert.Equal(CursorLockMode.Locked, Cursor.lockState);
         Assert.False(level.muck.cleaning_mode_on);
-        Assert.Equal(0, Vector3.Distance(level.left.BaseRelativePosition.position, level.left.PalmCentre.transform.position), 2);
+        Assert.Equal(0, (level.left.BaseRelativePosition.position - level.left.PalmCentre.transform.position).magnitude, 2);
     }
 
     [Fact]
