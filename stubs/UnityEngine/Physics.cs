@@ -150,16 +150,16 @@ namespace UnityEngine
                 if ((layerMask & (1 << c.gameObject.layer)) == 0) continue;
                 var box = c.Box();
                 if (Inside(origin, box)) continue;
-                var grown = (box.min - Vector3.one * radius, box.max + Vector3.one * radius);
+                Vector3 lo = box.min - Vector3.one * radius, hi = box.max + Vector3.one * radius;
                 float near = 0, far = maxDistance;
                 for (int a = 0; a < 3 && near <= far; a++)
                 {
                     if (System.MathF.Abs(d[a]) < 1e-7f)
                     {
-                        if (origin[a] < grown.Item1[a] || origin[a] > grown.Item2[a]) near = far + 1;
+                        if (origin[a] < lo[a] || origin[a] > hi[a]) near = far + 1;
                         continue;
                     }
-                    float t1 = (grown.Item1[a] - origin[a]) / d[a], t2 = (grown.Item2[a] - origin[a]) / d[a];
+                    float t1 = (lo[a] - origin[a]) / d[a], t2 = (hi[a] - origin[a]) / d[a];
                     near = System.MathF.Max(near, System.MathF.Min(t1, t2));
                     far = System.MathF.Min(far, System.MathF.Max(t1, t2));
                 }
