@@ -1,6 +1,6 @@
 using UnityEngine;
 
-[RequireComponent(typeof(Mesh))]
+[RequireComponent(typeof(MeshFilter))]
 [RequireComponent(typeof(Rigidbody))]
 [RequireComponent(typeof(Animator))]
 public class WorldItem : Interactable
@@ -10,7 +10,7 @@ public class WorldItem : Interactable
     /// 1, so the item never lands exactly on the target inside the loop.
     /// </summary>
     private const float TRANSITION_TIME_SEC = 0.15f;   
-    protected Mesh meshComponent;
+    protected MeshFilter meshComponent;
     protected Rigidbody rigidbodyComponent;
     protected Animator animatorComponent;
     /// <summary>
@@ -37,7 +37,7 @@ public class WorldItem : Interactable
     /// </summary>
     protected virtual void Awake()
     {
-        meshComponent = GetComponent<Mesh>();
+        meshComponent = GetComponent<MeshFilter>();
         rigidbodyComponent = GetComponent<Rigidbody>();
         animatorComponent = GetComponent<Animator>();
     }
