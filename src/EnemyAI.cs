@@ -60,7 +60,8 @@ public class EnemyAI : MonoBehaviour
                 }
                
             }
-            if (transform.position.x == wanderTo.x && transform.position.z == wanderTo.z) {
+            // The agent halts near its node rather than on it, so within 1 unit counts as arrived.
+            if ((new Vector3(wanderTo.x, 0, wanderTo.z) - new Vector3(transform.position.x, 0, transform.position.z)).magnitude < 1.0f) {
 
                 ChooseWanderNode();
 
@@ -142,8 +143,10 @@ public class EnemyAI : MonoBehaviour
         }
         if (CurrentState == EnemyAiState.Investigating | forceDistract) {
             CurrentState = EnemyAiState.Distracted;
+            enemyAudio.SetClip(CurrentState);
             distractedPos = distract_to;
             agent.destination = distractedPos;
+            agent.speed = normalSpeed;
         }
     }
 

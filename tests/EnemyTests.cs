@@ -15,6 +15,9 @@ public class EnemyTests
         Play.Lines("wait 10");
         Assert.Equal(EnemyAiState.Wandering, enemy.CurrentState);
         Assert.Contains(enemy.wanderNodes, n => n.position.x == enemy.wanderTo.x && n.position.z == enemy.wanderTo.z);
+        enemy.wanderTo = enemy.transform.position + new Vector3(0.9f, 0, 0);
+        Play.Lines("wait 0.05");
+        Assert.Contains(enemy.wanderNodes, n => n.position.Equals(enemy.wanderTo));
 
         level.player.transform.position = new Vector3(0, 1, 12);
         Play.Lines("wait 0.05");
@@ -30,6 +33,8 @@ public class EnemyTests
         Assert.Equal(blits + 3, level.muck.color_targetA.blits + level.muck.color_targetB.blits);
         Assert.Equal(EnemyAiState.Distracted, enemy.CurrentState);
         Assert.Contains(enemy.wanderNodes, n => n.position.Equals(enemy.distractedPos));
+        Assert.Equal(enemy.normalSpeed, agent.speed);
+        Assert.Same(enemy.GetComponent<EnemyAudio>().passiveAmbleClip, voice.clip);
     }
 
     [Fact]
