@@ -183,13 +183,13 @@ public class MuckManager : MonoBehaviour
 
 
         //Color
-        blit_sprite.material = splat.cleans ? clean_mat : dirt_mat;
+        blit_sprite.sharedMaterial = splat.cleans ? clean_mat : dirt_mat;
 
-        blit_sprite.material.color = Color.white;
-        blit_sprite.material.color = Color.white;
+        blit_sprite.sharedMaterial.color = Color.white;
+        blit_sprite.sharedMaterial.color = Color.white;
 
 
-        blit_sprite.material.mainTexture = splat.blit_texture;
+        blit_sprite.sharedMaterial.mainTexture = splat.blit_texture;
 
         //Cam renders model mat with blit texture
         muk_cam.Render();
@@ -205,18 +205,18 @@ public class MuckManager : MonoBehaviour
         //Velocity
 
 
-        blit_sprite.material = dirt_mat;
+        blit_sprite.sharedMaterial = dirt_mat;
 
 
         if (splat.velocity_texture)
         {
-            blit_sprite.material.mainTexture = splat.velocity_texture;
+            blit_sprite.sharedMaterial.mainTexture = splat.velocity_texture;
         }
         else
         {
             // With no velocity texture, green is used, which the shader is taken to read as a
             // default flow.
-            blit_sprite.material.color = Color.green;
+            blit_sprite.sharedMaterial.color = Color.green;
         }
 
 

@@ -108,6 +108,8 @@ namespace UnityEngine
     public class Renderer : Component
     {
         public Material material;
+        /// <summary>The same material: the stand-in makes no per-renderer copy.</summary>
+        public Material sharedMaterial { get => material; set => material = value; }
     }
 
     public class MeshRenderer : Renderer { }
