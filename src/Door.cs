@@ -16,7 +16,7 @@ public class Door : Interactable {
   private IEnumerator AnimateOpening() {
   
     // The start angles are read once, so every frame lerps from the same origin toward +90 degrees
-    // of yaw over 0.5 seconds.
+    // of yaw over 0.5 seconds, and the door lands on +90 at the end.
     Vector3 initialEulerAngles = doorParent.eulerAngles;
     for (float t = 0; t < 0.5f; t += Time.deltaTime) {
       float a = t / 0.5f;
@@ -24,5 +24,6 @@ public class Door : Interactable {
       doorParent.eulerAngles = new Vector3(initialEulerAngles.x, newY, initialEulerAngles.z);
       yield return null;
     }
+    doorParent.eulerAngles = new Vector3(initialEulerAngles.x, initialEulerAngles.y + 90, initialEulerAngles.z);
   }
 }
