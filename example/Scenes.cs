@@ -122,7 +122,7 @@ public class Level
         var lamp = Scenes.Obj("Ceiling light", new Vector3(0, 2.8f, 1));
         lamp.AddComponent<Light>().intensity = 2;
         flicker = lamp.AddComponent<LightFlicker>();
-        flicker.intensity = 1.5f;
+        flicker.intensity = 0.75f;
         flicker.frequency = 0.5f;
 
         BuildPlayer();

@@ -92,14 +92,15 @@ public class LightFlicker : MonoBehaviour
             timeSinceLastFlicker += Time.deltaTime;
         }
 
-        if (!currentFlicker.executing)
+        if (!currentFlicker.executing && timeSinceLastFlicker >= flickerCooldown)
         {
+            timeSinceLastFlicker = 0;
             currentFlicker = new FlickerContainer
             {
                 executing = true,
                 light = lightSource,
                 highIntensity = originalIntensity,
-                lowIntensity = originalIntensity - intensity,
+                lowIntensity = originalIntensity * (1 - intensity),
                 interval = frequency,
                 numFlickers = 2,
                 

@@ -40,7 +40,7 @@ public class WorldTests
         var level = Play.Level();
         var light = level.flicker.GetComponent<Light>();
         var seen = new List<float>();
-        for (int i = 0; i < 600; i++)
+        for (int i = 0; i < 1500; i++)
         {
             Play.Lines("wait 0.0167");
             if (seen.Count == 0 || seen[^1] != light.intensity) seen.Add(light.intensity);
