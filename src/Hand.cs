@@ -81,9 +81,14 @@ public class Hand : MonoBehaviour
         useInput.canceled += OnUseUp;
 
         // Stopping a depleted filter from cleaning needs this binding; it is registered here and
-        // nothing in this class unregisters it.
+        // deregistered in OnDisable.
         filterDepletedEvent = new EventBinding<FilterDepletedEvent>(OnFilterDepleted);
         EventBus<FilterDepletedEvent>.Register(filterDepletedEvent);
+    }
+
+    public void OnDisable()
+    {
+        EventBus<FilterDepletedEvent>.Deregister(filterDepletedEvent);
     }
 
     public void Update()

@@ -20,6 +20,11 @@ public class InventoryComponent : MonoBehaviour
         EventBus<StartUseItemEvent>.Register(itemUsedEventBinding);
     }
 
+    public void OnDisable()
+    {
+        EventBus<StartUseItemEvent>.Deregister(itemUsedEventBinding);
+    }
+
     public bool ReceiveItem(WorldItem item, Hand targetHand)
     {
         //Currently, we only support worlditems getting added to an empty hand, but this is where any additional item management should be

@@ -13,6 +13,11 @@ public class PlayerState : MonoBehaviour
         EventBus<FilterDepletedEvent>.Register(filterDepletedEvent);
     }
 
+    private void OnDisable()
+    {
+        EventBus<FilterDepletedEvent>.Deregister(filterDepletedEvent);
+    }
+
     private void DebugFilterDed()
     {
         TransitionToDead();
