@@ -17,8 +17,8 @@ public class FilterVisual : MonoBehaviour
     void Update()
     {
         // Integrity is taken as a fraction of a fixed 100, and Lerp clamps it to 0..1. At 50 the
-        // offset is -0.685. The double negation also rejects destroyed objects.
-        if (!!filter_source) render.material.mainTextureOffset = new Vector2(Mathf.Lerp(empty_offset, full_offset, filter_source.CurrentIntegrity/100), 0);
+        // offset is -0.685. The check also rejects destroyed objects.
+        if (filter_source) render.material.mainTextureOffset = new Vector2(Mathf.Lerp(empty_offset, full_offset, filter_source.CurrentIntegrity/100), 0);
         
     }
 }
