@@ -106,7 +106,7 @@ public class MuckManager : MonoBehaviour
             Vector3 mouse_pos = Input.mousePosition;
             // The mouse is mapped to the range -1..1, e.g. the screen centre gives (0, 0) and the
             // top right gives (1, 1).
-            ApplySplatPositioned(clean_splat, new Vector2(((mouse_pos.x / (float)Screen.width) - 0.5f), ((mouse_pos.y / (float)Screen.height) - 0.5f)) * 2.0f);
+            ApplySplatPositioned(clean_splat, new Vector2(((mouse_pos.x / Screen.width) - 0.5f), ((mouse_pos.y / Screen.height) - 0.5f)) * 2.0f);
         }
     }
 
@@ -185,7 +185,6 @@ public class MuckManager : MonoBehaviour
         //Color
         blit_sprite.sharedMaterial = splat.cleans ? clean_mat : dirt_mat;
 
-        blit_sprite.sharedMaterial.color = Color.white;
         blit_sprite.sharedMaterial.color = Color.white;
 
 
