@@ -44,7 +44,7 @@ public class VialItem : WorldItem
         if (yeeting && !isDestroying)
         {
             //spawn vial broken prefab version
-            GameObject instantiatedVial=Instantiate(brokenVial, gameObject.transform.position,Quaternion.identity);    
+            Instantiate(brokenVial, gameObject.transform.position,Quaternion.identity);    
 
             GracefullyDestroy();
 
