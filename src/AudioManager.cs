@@ -7,7 +7,7 @@ public class AudioManager : MonoBehaviour
 	/// Slider values are floored at 0.01 so Log10 never sees zero. For example, 1 gives 0 dB, 0.5
 	/// gives about -6 dB, and 0.01 or less gives -40 dB.
 	/// </summary>
-	public const float MAX_VOLUME_DB = 0.01f;
+	public const float MIN_SLIDER_VOLUME = 0.01f;
 	public const string VOLUME_PARAMETER_NAME = "MasterVolume";
 
 	public AudioMixer MasterMixer;
@@ -30,7 +30,7 @@ public class AudioManager : MonoBehaviour
 
 	public void SetSliderVolume(AudioMixer mixer, float volumeSliderAmount)
 	{
-		float dbVolumeAmount = Mathf.Log10(Mathf.Max(volumeSliderAmount, MAX_VOLUME_DB)) * 20;
+		float dbVolumeAmount = Mathf.Log10(Mathf.Max(volumeSliderAmount, MIN_SLIDER_VOLUME)) * 20;
 		mixer.SetFloat(VOLUME_PARAMETER_NAME, dbVolumeAmount);
 	}
 }
