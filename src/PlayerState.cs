@@ -9,7 +9,7 @@ public class PlayerState : MonoBehaviour
     private void OnEnable()
     {
         // The handler is registered each time the component is enabled.
-        filterDepletedEvent = new EventBinding<FilterDepletedEvent>(DebugFilterDed);
+        filterDepletedEvent = new EventBinding<FilterDepletedEvent>(OnFilterDepleted);
         EventBus<FilterDepletedEvent>.Register(filterDepletedEvent);
     }
 
@@ -18,7 +18,7 @@ public class PlayerState : MonoBehaviour
         EventBus<FilterDepletedEvent>.Deregister(filterDepletedEvent);
     }
 
-    private void DebugFilterDed()
+    private void OnFilterDepleted()
     {
         TransitionToDead();
     }
